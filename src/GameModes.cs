@@ -1,0 +1,5 @@
+public enum GameModes
+{
+    Normal = 0,
+    Crossbar_Challenge = 1
+}
