@@ -326,6 +326,8 @@ public class Engine : Singleton<Engine>
 
 	public void Restart ()
 	{
+		// The pause flag is static, so it is cleared here or it would outlive the scene load.
+		_paused = false;
 		if (Config.version == Version.RENTEVAN) {
 			Helpers.ResetEverything ();
 			SceneManager.LoadScene ("Main");

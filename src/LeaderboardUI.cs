@@ -42,10 +42,10 @@ public class LeaderboardUI : Singleton<LeaderboardUI>
         daily = Helpers.FindChild(gameObject, "Daily").GetComponent<Toggle>();
         weekly = Helpers.FindChild(gameObject, "Weekly").GetComponent<Toggle>();
         allTime = Helpers.FindChild(gameObject, "All Time").GetComponent<Toggle>();
-        justFriends = Helpers.FindChild(gameObject, "Just friends").GetComponent<Toggle>();
-        everyone = Helpers.FindChild(gameObject, "Everyone").GetComponent<Toggle>();
-        freekickFrenzy = Helpers.FindChild(gameObject, "Freekick frenzy").GetComponent<Toggle>();
-        crossbarChallenge = Helpers.FindChild(gameObject, "Crossbar challenge").GetComponent<Toggle>();
+        justFriends = Helpers.FindChild(gameObject, "Just friends", true).GetComponent<Toggle>();
+        everyone = Helpers.FindChild(gameObject, "Everyone", true).GetComponent<Toggle>();
+        freekickFrenzy = Helpers.FindChild(gameObject, "Freekick frenzy", true).GetComponent<Toggle>();
+        crossbarChallenge = Helpers.FindChild(gameObject, "Crossbar challenge", true).GetComponent<Toggle>();
 
         if (Config.version == Version.Bradenex)
         {
@@ -127,9 +127,9 @@ public class LeaderboardUI : Singleton<LeaderboardUI>
         {
             foreach (Dictionary<string, object> item in scores.Values)
             {
-                // Entries are skipped when they lack "id", even though other builds read "email"
-                // as the id.
-                if (item.ContainsKey("id"))
+                // Entries are skipped when they lack the key read as the id: "id" in RENTEVAN,
+                // "email" in the other edition.
+                if (item.ContainsKey(Config.version == Version.RENTEVAN ? "id" : "email"))
                 {
                     string id = (string)item[Config.version == Version.RENTEVAN ? "id" : "email"];
                     string name = (string)item["name"];
