@@ -33,10 +33,11 @@ public class BradenexJobs
             + "type \"Canvas/Mobile/Data Entry/Name\" Ann\ntype \"Canvas/Mobile/Data Entry/Email\" ann@example.com\nclick \"Canvas/Mobile/Data Entry/Submit\"\n"
             + ToGame + Centre + Centre + Centre + next + next + next
             + "print \"Canvas/HUD/Text Elements/Time\"\n" + TimeValue + Centre + TimeValue + Centre + Centre + Centre
-            + "frames 200\nprint \"Canvas/Forms/End game/Panel/Padder/Text\"\n");
+            + "frames 200\nprint \"Canvas/Forms/End game/Panel/Padder/Text\"\nclick \"Canvas/Forms/End game/Main menu\"\n"
+            + Play.ToMain.Substring(Play.ToMain.IndexOf("frames")) + "click \"Canvas/Mobile/Main/Leaderboard Button\"\nframes 60\nprint Canvas/Mobile/Leaderboard/Data/Score\n");
         Lines.InOrder(output, "scene 3", "Balls", "4", "3",
             "firebase POST /scores {\"email\":\"ann@example.com\",\"name\":\"Ann\",\"score\":107}",
-            "Score:  <color=#FFD800FF><size=70>54</size></color>", "Final Score:  <color=#FFD800FF><size=70>107</size></color>");
+            "Score:  <color=#FFD800FF><size=70>54</size></color>", "Final Score:  <color=#FFD800FF><size=70>107</size></color>", "scene Menu", "107");
     }
 
     [Fact]

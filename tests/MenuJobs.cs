@@ -89,7 +89,8 @@ public class MenuJobs
             + "click \"Canvas/Mobile/Main/Leaderboard Button\"\nframes 60\nprint " + board + "Data/Name\n"
             + "click " + board + "Daily\nframes 2\nprint " + board + "Data/Score\n"
             + "click " + board + "Weekly\nframes 2\nprint " + board + "Data/Score\n"
-            + "click \"" + board + "Crossbar challenge\"\nframes 2\nprint " + board + "Data/Score\nprint " + board + "\n", FacebookUser);
+            + "click \"" + board + "Crossbar challenge\"\nframes 2\nprint " + board + "Data/Score\nprint " + board + "\n"
+            + "click " + board + "Back\nframes 60\nclick \"Canvas/Mobile/Main/Leaderboard Button\"\nframes 60\n", FacebookUser);
         Lines.InOrder(output, "Ann Lee", "1");
         Assert.Contains("1\n\n1\n\n\nBack, Daily, Weekly, All Time, Freekick frenzy, Crossbar challenge, Data", output);
     }
