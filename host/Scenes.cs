@@ -287,7 +287,7 @@ static class Scenes
         Button("Resume", menu, engine.CloseMenu);
         Button("Restart", menu, engine.Restart);
         Button("Main menu", menu, engine.BackToMenu);
-        Button("Share", menu, engine.FBShare);
+        Button("Share", Make("RENTEVAN", menu).transform, engine.FBShare);
 
         Transform endGame = Make("End game", forms, false).transform;
         Text("Text", Make("Padder", Make("Panel", endGame).transform).transform);

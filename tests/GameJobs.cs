@@ -94,7 +94,7 @@ public class Games
     public void ShareSendsAnAppRequest()
     {
         string output = Play.Run("RENTEVAN", Play.ToMain + "click \"Canvas/Mobile/Main/Login to Facebook\"\n" + NormalGame
-            + "click Canvas/HUD/Buttons/Pause\nclick Canvas/Forms/Menu/Share\n", FacebookUser);
+            + "click Canvas/HUD/Buttons/Pause\nclick Canvas/Forms/Menu/RENTEVAN/Share\n", FacebookUser);
         Assert.Contains("facebook app request: I just scored 0 goals in ", output);
     }
 
