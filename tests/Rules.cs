@@ -174,7 +174,7 @@ public class Rules
 
         DateTime weekStart = Helpers.StartOfWeek(DateTime.Today, DayOfWeek.Monday);
         Firebase crossbar = Firebase.CreateNew("game-two.example/").Child("crossbar-challenge");
-        var entries = new[] { ("Today", DateTime.Now.AddMinutes(-1)), ("This week", weekStart.AddMinutes(1)), ("Last week", weekStart.AddDays(-1)) };
+        var entries = new[] { ("Today", DateTime.Now), ("This week", weekStart), ("Last week", weekStart.AddDays(-1)) };
         foreach (var (name, time) in entries)
         {
             crossbar.UpdateValue(new Dictionary<string, object> { { name, new Dictionary<string, object> { { "id", name }, { "name", name }, { "score", 1 }, { "timestamp", Firebase.DateTimeToTimeStamp(time) } } } });
