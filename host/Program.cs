@@ -18,7 +18,9 @@ public static class Host
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            Run(line);
+            // As in Unity, an exception in a handler is logged and the game goes on.
+            try { Run(line); }
+            catch (Exception e) { Debug.LogException(e); }
         }
     }
 
