@@ -34,7 +34,7 @@ public class BradenexJobs
             + ToGame + Centre + Centre + Centre + next + next + next
             + "print \"Canvas/HUD/Text Elements/Time\"\n" + TimeValue + Centre + TimeValue + Centre + Centre + Centre
             + "frames 200\nprint \"Canvas/Forms/End game/Panel/Padder/Text\"\nclick \"Canvas/Forms/End game/Main menu\"\n"
-            + Play.ToMain.Substring(Play.ToMain.IndexOf("frames")) + "click \"Canvas/Mobile/Main/Leaderboard Button\"\nframes 60\nprint Canvas/Mobile/Leaderboard/Data/Score\n");
+            + Play.SplashToMain + "click \"Canvas/Mobile/Main/Leaderboard Button\"\nframes 60\nprint Canvas/Mobile/Leaderboard/Data/Score\n");
         Lines.InOrder(output, "scene 3", "Balls", "4", "3",
             "firebase POST /scores {\"email\":\"ann@example.com\",\"name\":\"Ann\",\"score\":107}",
             "Score:  <color=#FFD800FF><size=70>54</size></color>", "Final Score:  <color=#FFD800FF><size=70>107</size></color>", "scene Menu", "107");
@@ -60,7 +60,7 @@ public class BradenexJobs
     {
         Play.Boot("RENTEVAN");
         Environment.SetEnvironmentVariable("FACEBOOK_USER", "{\"id\":\"1\",\"name\":\"A\"}");
-        Play.Commands("frames 60\nclick Canvas/Mobile/Splash/Continue\nframes 60\nclick \"Canvas/Mobile/Main/Login to Facebook\"\nclick \"Canvas/Mobile/Main/Leaderboard Button\"\nframes 60");
+        Play.Commands(Play.SplashToMain + "click \"Canvas/Mobile/Main/Login to Facebook\"\nclick \"Canvas/Mobile/Main/Leaderboard Button\"\nframes 60");
         Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
         foreach (int score in new[] { 5, 9, 7 })
         {

@@ -18,7 +18,7 @@ public class Games
     public void NormalGameOpensWithTheCameraThenTheWhistle()
     {
         StringWriter output = Play.Boot("RENTEVAN");
-        Play.Commands("frames 60\nclick Canvas/Mobile/Splash/Continue\nframes 60\nclick \"Canvas/Mobile/Main/Play Button\"\nframes 60\nclick Canvas/Mobile/Play/Normal\nframes 1\nprint Canvas/Mobile\nframes 80");
+        Play.Commands(Play.SplashToMain + "click \"Canvas/Mobile/Main/Play Button\"\nframes 60\nclick Canvas/Mobile/Play/Normal\nframes 1\nprint Canvas/Mobile\nframes 80");
         Assert.True(Singleton<CameraControl>.Instance.isAnimating);
         Play.Commands("click Canvas/HUD/Buttons/Skip\nframes 400");
 
@@ -33,7 +33,7 @@ public class Games
     public void ShootingScoresOrCostsALifeAndMovesTheBall()
     {
         Play.Boot("RENTEVAN");
-        Play.Commands("frames 60\nclick Canvas/Mobile/Splash/Continue\nframes 60\n" + NormalGame + Straight + "frames 60");
+        Play.Commands(Play.SplashToMain + NormalGame + Straight + "frames 60");
         Assert.True(Singleton<Ball>.Instance.GetComponent<Trajectory>().segments.Length > 0);
         Assert.True(Singleton<Goalkeeper>.Instance.GetComponentInChildren<Animator>().GetBool("Dive"));
         Play.Commands("frames 200");

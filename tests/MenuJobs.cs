@@ -53,7 +53,7 @@ public class MenuJobs
     {
         Play.Boot("RENTEVAN");
         string options = "click \"Canvas/Mobile/Main/Options Button\"\nframes 60";
-        Play.Commands("frames 60\nclick Canvas/Mobile/Splash/Continue\nframes 60\n" + options
+        Play.Commands(Play.SplashToMain + options
             + "\nslide \"Canvas/Mobile/Options/Master Volume/Slider\" 0.5\nclick Canvas/Mobile/Options/Analytics\nclick Canvas/Mobile/Options/Back\nframes 60\n" + options);
 
         Assert.Equal(0.5f, Options.masterVolume);
@@ -72,7 +72,7 @@ public class MenuJobs
             rows += "print \"Canvas/Mobile/Statistics/" + row + "/Value\"\n";
         }
         string output = Play.Run("RENTEVAN", Play.ToMain + Games.NormalGame + Games.OneGoalThreeMisses
-            + "frames 100\nclick \"Canvas/Forms/End game/Main menu\"\n" + Play.ToMain.Substring(Play.ToMain.IndexOf("frames"))
+            + "frames 100\nclick \"Canvas/Forms/End game/Main menu\"\n" + Play.SplashToMain
             + "click \"Canvas/Mobile/Main/Statistics Button\"\nframes 60\n" + rows);
         Lines.InOrder(output, "scene Menu", "1", "4", "1", "3", "1", "1 minute");
 
@@ -85,7 +85,7 @@ public class MenuJobs
     {
         string board = "Canvas/Mobile/Leaderboard/";
         string output = Play.Run("RENTEVAN", Play.ToMain + "click \"Canvas/Mobile/Main/Login to Facebook\"\n" + Games.NormalGame + Games.OneGoalThreeMisses
-            + "frames 100\nclick \"Canvas/Forms/End game/Main menu\"\n" + Play.ToMain.Substring(Play.ToMain.IndexOf("frames"))
+            + "frames 100\nclick \"Canvas/Forms/End game/Main menu\"\n" + Play.SplashToMain
             + "click \"Canvas/Mobile/Main/Leaderboard Button\"\nframes 60\nprint " + board + "Data/Name\n"
             + "click " + board + "Daily\nframes 2\nprint " + board + "Data/Score\n"
             + "click " + board + "Weekly\nframes 2\nprint " + board + "Data/Score\n"

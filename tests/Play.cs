@@ -9,7 +9,9 @@ using Xunit;
 /// <summary>Drives the host as a player would: in a process of its own, or in this one.</summary>
 static class Play
 {
-    public const string ToMain = "swipe 540 300 540 1000\nframes 60\nclick Canvas/Mobile/Splash/Continue\nframes 60\n";
+    /// <summary>From the Splash, as every start after the first shows it, on to Main.</summary>
+    public const string SplashToMain = "frames 60\nclick Canvas/Mobile/Splash/Continue\nframes 60\n";
+    public const string ToMain = "swipe 540 300 540 1000\n" + SplashToMain;
 
     /// <summary>A fresh start of the host: its own process, fed the commands; what it printed.</summary>
     public static string Run(string version, string commands, string facebookUser = null)

@@ -87,7 +87,7 @@ public class Rules
         Options.name = "Ann";
         Options.emailAddress = "ann@example.com";
         string login = "click \"Canvas/Mobile/Main/Login to Facebook\"";
-        Play.Commands("frames 60\nclick Canvas/Mobile/Splash/Continue\nframes 60\n" + login);
+        Play.Commands(Play.SplashToMain + login);
         Assert.False(Options.isLoggedIn);
         Assert.Equal("Login to Facebook", Text("Canvas/Mobile/Main/Login to Facebook/Text"));
 
@@ -158,7 +158,7 @@ public class Rules
     {
         Play.Boot("RENTEVAN");
         string board = "Canvas/Mobile/Leaderboard/";
-        Play.Commands("frames 60\nclick Canvas/Mobile/Splash/Continue\nframes 60\nclick \"Canvas/Mobile/Main/Leaderboard Button\"\nframes 60");
+        Play.Commands(Play.SplashToMain + "click \"Canvas/Mobile/Main/Leaderboard Button\"\nframes 60");
         var scores = new Dictionary<string, object>();
         for (int i = 0; i < 60; i++)
         {
