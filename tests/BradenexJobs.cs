@@ -31,28 +31,23 @@ public class BradenexJobs
         string next = "frames 3700\nclick \"Canvas/Forms/Next level/Next\"\nframes 300\n";
         string output = Play.Run("Bradenex", Play.ToMain
             + "type \"Canvas/Mobile/Data Entry/Name\" Ann\ntype \"Canvas/Mobile/Data Entry/Email\" ann@example.com\nclick \"Canvas/Mobile/Data Entry/Submit\"\n"
-            + ToGame + Centre + Centre + Centre + next + next + next
-            + "print \"Canvas/HUD/Text Elements/Time\"\n" + TimeValue + Centre + TimeValue + Centre + Centre + Centre
-            + "frames 200\nprint \"Canvas/Forms/End game/Panel/Padder/Text\"\nclick \"Canvas/Forms/End game/Main menu\"\n"
+            + ToGame + Centre + Centre + Centre + next + Centre + Centre + Centre + next + next
+            + "print \"Canvas/HUD/Text Elements/Time\"\n" + TimeValue + Centre + Centre + Centre + Centre
+            + "frames 200\nprint \"Canvas/Forms/End game/Panel/Padder/Text\"\nclick \"Canvas/Forms/End game/Restart\"\nframes 2\n"
+            + "click Canvas/HUD/Buttons/Pause\nclick \"Canvas/Forms/Menu/Main menu\"\n"
             + Play.SplashToMain + "click \"Canvas/Mobile/Main/Leaderboard Button\"\nframes 60\nprint Canvas/Mobile/Leaderboard/Data/Score\n");
-        Lines.InOrder(output, "scene 3", "Balls", "4", "3",
-            "firebase POST /scores {\"email\":\"ann@example.com\",\"name\":\"Ann\",\"score\":107}",
-            "Score:  <color=#FFD800FF><size=70>54</size></color>", "Final Score:  <color=#FFD800FF><size=70>107</size></color>", "scene Menu", "107");
+        Assert.Contains("\nBalls\n4\n", output);
+        Lines.InOrder(output, "scene 3", "firebase POST /scores {\"email\":\"ann@example.com\",\"name\":\"Ann\",\"score\":160}",
+            "Score:  <color=#FFD800FF><size=70>54</size></color>", "Final Score:  <color=#FFD800FF><size=70>160</size></color>", "scene 0", "scene Menu", "160");
     }
 
     [Fact]
-    public void RestartWrapsPastLevelTwoToLevelZeroAndTheMenuIsReached()
+    public void RestartReplaysTheLevelAndTheMenuIsReached()
     {
-        StringWriter output = Play.Boot("Bradenex");
-        string restart = "frames 5\nclick Canvas/HUD/Buttons/Pause\nclick Canvas/Forms/Menu/Restart\n";
-        GameController.level = 3;
-        Player.LoadSceneNow("3");
-        Play.Commands(restart);
-        Assert.Equal(0, GameController.level);
-        GameController.level = 1;
-        Player.LoadSceneNow("1");
-        Play.Commands(restart + "frames 5\nclick Canvas/HUD/Buttons/Pause\nclick \"Canvas/Forms/Menu/Main menu\"");
-        Lines.InOrder(output.ToString(), "scene 3", "scene 0", "scene 1", "scene 1", "scene Menu");
+        string pause = "click Canvas/HUD/Buttons/Pause\nclick \"Canvas/Forms/Menu/";
+        string output = Play.Run("Bradenex", Play.ToMain + "click \"Canvas/Mobile/Data Entry/Skip\"\nframes 60\n" + ToGame
+            + "frames 3700\nclick \"Canvas/Forms/Next level/Next\"\nframes 300\n" + pause + "Restart\"\nframes 300\n" + pause + "Main menu\"\n");
+        Lines.InOrder(output, "scene 0", "scene 1", "scene 1", "scene Menu");
     }
 
     [Fact]

@@ -20,6 +20,7 @@ public class Games
         StringWriter output = Play.Boot("RENTEVAN");
         Play.Commands(Play.SplashToMain + "click \"Canvas/Mobile/Main/Play Button\"\nframes 60\nclick Canvas/Mobile/Play/Normal\nframes 1\nprint Canvas/Mobile\nframes 80");
         Assert.True(Singleton<CameraControl>.Instance.isAnimating);
+        Assert.DoesNotContain("sound Whistle", output.ToString());
         Play.Commands("click Canvas/HUD/Buttons/Skip\nframes 400");
 
         Transform ball = Singleton<Ball>.Instance.transform;
@@ -38,7 +39,7 @@ public class Games
         Assert.True(Singleton<Goalkeeper>.Instance.GetComponentInChildren<Animator>().GetBool("Dive"));
         Play.Commands("frames 200");
         Assert.Equal(1, Score.score);
-        Assert.NotEqual(new Vector3(39, 0, 0), Singleton<Ball>.Instance.transform.position);
+        Assert.InRange(Singleton<Ball>.Instance.transform.position.x, 23, 39);
         Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Flap"));
 
         Play.Commands(Wide + "frames 300");
@@ -83,11 +84,14 @@ public class Games
     [Fact]
     public void PauseStopsTimeResumesRestartsAndLeaves()
     {
-        string output = Play.Run("RENTEVAN", Play.ToMain + NormalGame + "click Canvas/HUD/Buttons/Pause\nframes 10\nprint Canvas/Forms\n" + Straight
-            + "frames 200\n" + ScoreValue + "click Canvas/Forms/Menu/Resume\nframes 20\nprint Canvas/Forms\n"
-            + "click Canvas/HUD/Buttons/Pause\nclick Canvas/Forms/Menu/Restart\nframes 300\n" + Straight + "frames 200\n" + ScoreValue
-            + "click Canvas/HUD/Buttons/Pause\nclick \"Canvas/Forms/Menu/Main menu\"\n");
-        Lines.InOrder(output, "Menu", "0", "", "scene Main", "sound Whistle", "sound Kick", "sound Goal", "1", "scene Menu");
+        StringWriter output = Play.Boot("RENTEVAN");
+        Play.Commands(Play.SplashToMain + NormalGame + "click Canvas/HUD/Buttons/Pause\nframes 10\nprint Canvas/Forms");
+        Assert.Equal(0, Time.timeScale);
+        Play.Commands("click Canvas/Forms/Menu/Resume\nframes 20\nprint Canvas/Forms");
+        Assert.Equal(1, Time.timeScale);
+        Play.Commands("click Canvas/HUD/Buttons/Pause\nclick Canvas/Forms/Menu/Restart\nframes 300\n" + Straight + "frames 200\n" + ScoreValue
+            + "click Canvas/HUD/Buttons/Pause\nclick \"Canvas/Forms/Menu/Main menu\"");
+        Lines.InOrder(output.ToString(), "Menu", "", "scene Main", "sound Whistle", "sound Kick", "sound Goal", "1", "scene Menu");
     }
 
     [Fact]

@@ -46,6 +46,10 @@ public class MenuJobs
         Lines.InOrder(output, "Login to Facebook",
             "firebase PATCH /users {\"1001\":{\"id\":\"1001\",\"email\":\"ann@example.com\",\"name\":\"Ann Lee\"}}",
             "Logout", "Login to Facebook");
+
+        output = Play.Run("RENTEVAN", Play.ToMain + login);
+        Assert.EndsWith("\nLogin to Facebook\n", output);
+        Assert.DoesNotContain("firebase", output);
     }
 
     [Fact]
@@ -54,11 +58,12 @@ public class MenuJobs
         Play.Boot("RENTEVAN");
         string options = "click \"Canvas/Mobile/Main/Options Button\"\nframes 60";
         Play.Commands(Play.SplashToMain + options
-            + "\nslide \"Canvas/Mobile/Options/Master Volume/Slider\" 0.5\nclick Canvas/Mobile/Options/Analytics\nclick Canvas/Mobile/Options/Back\nframes 60\n" + options);
-
+            + "\nslide \"Canvas/Mobile/Options/Master Volume/Slider\" 0.5\nclick Canvas/Mobile/Options/Analytics\nclick Canvas/Mobile/Options/Back\nframes 60");
         Assert.Equal(0.5f, Options.masterVolume);
         Assert.False(Options.allowAnalytics);
         Assert.All(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => Assert.Equal(0.05f, source.volume, 3));
+
+        Play.Commands(Games.NormalGame + "click Canvas/HUD/Buttons/Pause\nclick \"Canvas/Forms/Menu/Main menu\"\n" + Play.SplashToMain + options);
         Assert.Equal(0.5f, GameObject.Find("Canvas/Mobile/Options/Master Volume/Slider").GetComponent<Slider>().value);
         Assert.True(GameObject.Find("Canvas/Mobile/Options/Analytics").GetComponent<Toggle>().isOn);
     }

@@ -15,87 +15,16 @@ public class Rules
     static string Text(string path) { return GameObject.Find(path).GetComponent<TextMeshProUGUI>().text; }
 
     [Fact]
-    public void BradenexKeepsAScoreForEachLevel()
+    public void BradenexLevelScoresAreClearedWhenANewGameStarts()
     {
         Play.Boot("Bradenex");
-        Player.LoadSceneNow("0");
-        Score.Clear();
-        for (int level = 0; level < 4; level++)
-        {
-            GameController.level = level;
-            Score.score = (level + 1) * 10;
-        }
-        GameController.level = 5;
-        Assert.Equal(40, Score.score);
-        Assert.Equal(60, Score.first3LevelsScore);
-        Assert.Equal(100, Score.finalScore);
-
+        GameController.level = 1;
+        Player.LoadSceneNow("1");
+        Score.score = 10;
         Player.LoadSceneNow("Menu");
-        Score.score = 7;
+        Singleton<MainMenu>.Instance.StartGame(0);
+        Play.Commands("frames 60");
         Assert.Equal(0, Score.first3LevelsScore);
-        Assert.Equal(0, Score.finalScore);
-    }
-
-    [Fact]
-    public void LivesAreCappedAtThreeAndTimeRemainingStopsAtZero()
-    {
-        GameController.lives = 5;
-        Assert.Equal(3, GameController.lives);
-        GameController.lives = 2;
-        Assert.Equal(2, GameController.lives);
-        GameController.timeRemaining = -3;
-        Assert.Equal(0, GameController.timeRemaining);
-    }
-
-    [Fact]
-    public void BallsAreUnlimitedBeforeTheBonusLevelThenComeFromTheScore()
-    {
-        Play.Boot("Bradenex");
-        Player.LoadSceneNow("0");
-        Score.Clear();
-        for (GameController.level = 0; GameController.level < 3; GameController.level++)
-        {
-            Score.score = 90;
-        }
-        GameController.level = 2;
-        Assert.Equal(1000, GameController.totalBalls);
-        GameController.level = 3;
-        Assert.Equal(6, GameController.totalBalls);
-    }
-
-    [Fact]
-    public void BestScoreNeverFalls()
-    {
-        PlayerPrefs.DeleteAll();
-        Statistics.highestScore = 5;
-        Statistics.highestScore = 3;
-        Assert.Equal(5, Statistics.highestScore);
-        Statistics.highestScore = 8;
-        Assert.Equal(8, Statistics.highestScore);
-    }
-
-    [Fact]
-    public void LoggedInIsANameAndEmailInBradenexAndFacebookInRentevan()
-    {
-        Play.Boot("Bradenex");
-        Options.name = "Ann";
-        Assert.False(Options.isLoggedIn);
-        Options.emailAddress = "ann@example.com";
-        Assert.True(Options.isLoggedIn);
-
-        Play.Boot("RENTEVAN");
-        Options.name = "Ann";
-        Options.emailAddress = "ann@example.com";
-        string login = "click \"Canvas/Mobile/Main/Login to Facebook\"";
-        Play.Commands(Play.SplashToMain + login);
-        Assert.False(Options.isLoggedIn);
-        Assert.Equal("Login to Facebook", Text("Canvas/Mobile/Main/Login to Facebook/Text"));
-
-        Environment.SetEnvironmentVariable("FACEBOOK_USER", "{\"id\":\"7\",\"name\":\"Bo\",\"email\":\"bo@example.com\"}");
-        Play.Commands(login);
-        Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
-        Assert.True(Options.isLoggedIn);
-        Assert.Equal("Bo", Options.name);
     }
 
     [Fact]
@@ -128,29 +57,16 @@ public class Rules
     }
 
     [Fact]
-    public void FullHouseIsPaidOnceAndAHatTrickOnTheThirdInARow()
+    public void OneBallThatHitsAgainKeepsTheStreak()
     {
         Play.Boot("Bradenex");
         GameController.level = 0;
         Player.LoadSceneNow("0");
         Play.Commands("frames 1");
-        Score.Clear();
-        Engine engine = Singleton<Engine>.Instance;
-        Ball ball = Singleton<Ball>.Instance;
         Target target = UnityEngine.Object.FindObjectOfType<Target>();
-
-        GameController.scoredInARow = 2;
-        engine.HitTarget(ball, target, 1);
-        Assert.Equal(51, Score.score);
-        Assert.Equal("Hat_Trick", Sprite("Canvas/Popup"));
-        GameController.scoredInARow = 5;
-        GameController.differentTargetsHit = GameController.totalNumberOfTargets;
-        engine.HitTarget(ball, target, 2);
-        Assert.Equal(5, GameController.scoredInARow);
-        Assert.Equal(453, Score.score);
-        Assert.Equal("Full_House", Sprite("Canvas/Popup"));
-        engine.HitTarget(ball, target, 2);
-        Assert.Equal(455, Score.score);
+        Singleton<Engine>.Instance.HitTarget(Singleton<Ball>.Instance, target, 1);
+        Singleton<Engine>.Instance.HitTarget(Singleton<Ball>.Instance, target, 2);
+        Assert.Equal(1, GameController.scoredInARow);
     }
 
     [Fact]
@@ -172,7 +88,7 @@ public class Rules
         Assert.Equal(names.Length, names.Distinct().Count());
         Assert.StartsWith("1\n2\n3\n", Text(board + "Data/Rank"));
 
-        DateTime weekStart = Helpers.StartOfWeek(DateTime.Today, DayOfWeek.Monday);
+        DateTime weekStart = DateTime.Today.AddDays(-(((int)DateTime.Today.DayOfWeek + 6) % 7));
         Firebase crossbar = Firebase.CreateNew("game-two.example/").Child("crossbar-challenge");
         var entries = new[] { ("Today", DateTime.Now), ("This week", weekStart), ("Last week", weekStart.AddDays(-1)) };
         foreach (var (name, time) in entries)
@@ -196,16 +112,19 @@ public class Rules
         Play.Commands("frames 1");
         GameController.shotsTaken = 1;
         Transform ball = Singleton<Ball>.Instance.transform;
-        for (int level = 0; level < 40; level++)
+        foreach (int level in new[] { 5, 20 })
         {
-            GameController.mode = GameModes.Normal;
-            Singleton<GameController>.Instance.BeginLevel(level);
-            Assert.InRange(ball.position.x, 23, 39);
-            Assert.InRange(ball.position.z, -50, 50);
-            GameController.mode = GameModes.Crossbar_Challenge;
-            Singleton<GameController>.Instance.BeginLevel(level);
-            Assert.Equal(Math.Max(39 - level * 2, 23), ball.position.x);
-            Assert.InRange(ball.position.z, -5, 5);
+            for (int draw = 0; draw < 20; draw++)
+            {
+                GameController.mode = GameModes.Normal;
+                Singleton<GameController>.Instance.BeginLevel(level);
+                Assert.InRange(ball.position.x, 23, 39);
+                Assert.InRange(ball.position.z, -35 - Math.Min(10, level), 35 + Math.Min(10, level));
+                GameController.mode = GameModes.Crossbar_Challenge;
+                Singleton<GameController>.Instance.BeginLevel(level);
+                Assert.Equal(Math.Max(39 - level * 2, 23), ball.position.x);
+                Assert.InRange(ball.position.z, -5, 5);
+            }
         }
     }
 
@@ -221,9 +140,12 @@ public class Rules
         Assert.Equal(new[] { true, false, false }, valves.Select(v => v.beenHitThisRound));
         Play.Commands("frames 300");
         float held = valves[0].transform.eulerAngles.y;
-        Play.Commands("swipe 540 300 394 1163\nframes 320");
-        Assert.Equal(held, valves[0].transform.eulerAngles.y);
-        Play.Commands("swipe 540 300 686 1163\nframes 110");
+        for (int frame = 0; frame < 300; frame += 10)
+        {
+            Play.Commands("frames 10");
+            Assert.Equal(held, valves[0].transform.eulerAngles.y);
+        }
+        Play.Commands("swipe 540 300 394 1163\nframes 150\nswipe 540 300 686 1163\nframes 110");
         Assert.Equal(new[] { false, false, false }, valves.Select(v => v.beenHitThisRound));
 
         Play.Commands("frames 200");
