@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-public enum LeanTweenType { linear, easeInOutQuad, easeInQuint, easeOutBack, easeOutQuint, easeSpring }
+public enum LeanTweenType { easeInOutQuad, easeInQuint, easeOutBack, easeOutQuint, easeSpring }
 
 public class LTDescr
 {

@@ -13,7 +13,6 @@ namespace SimpleFirebaseUnity
 {
     public class FirebaseError : Exception
     {
-        public FirebaseError(HttpStatusCode status, string message) : base(message) { Status = status; }
         public HttpStatusCode Status { get; }
     }
 

@@ -136,7 +136,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial = new Material();
         public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
         public bool isVisible { get { return true; } }
@@ -213,7 +212,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetTrigger(string name) { parameters[name] = true; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) ? (float)v : 0; }
         public void Rebind() { parameters.Clear(); }
         public void SetLookAtWeight(float weight) { }
         public void SetLookAtPosition(Vector3 position) { }

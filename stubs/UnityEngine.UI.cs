@@ -32,7 +32,6 @@ namespace UnityEngine.UI
     {
         Sprite _overrideSprite;
         public Sprite sprite;
-        public Color color = Color.white;
 
         public Sprite overrideSprite { get { return _overrideSprite ?? sprite; } set { _overrideSprite = value; } }
     }
