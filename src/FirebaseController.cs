@@ -195,7 +195,7 @@ public class FirebaseController : Singleton<FirebaseController>
         {
             case Version.RENTEVAN:
                 var data = new Dictionary<string, object>();
-                if (FacebookController.isLoggedIn && score > 0)
+                if (FacebookController.isLoggedIn)
                     data.Add("id", Options.facebookID);
                 else if (Options.isLoggedIn)
                     data.Add("id", Options.emailAddress);
@@ -205,7 +205,8 @@ public class FirebaseController : Singleton<FirebaseController>
                 data.Add("score", score);
 
                 var gameMode = (GameController.mode == GameModes.Normal) ? "scores" : "crossbar-challenge";
-                firebase.Child(gameMode, true).Push(data);
+                if (score > 0)
+                    firebase.Child(gameMode, true).Push(data);
                 break;
 
             default:

@@ -226,7 +226,7 @@ public class GameController : Singleton<GameController>
 
     private void StackBoxes(Transform box, int level, int maxStack = 3)
     {
-        float height = box.GetComponent<MeshFilter>().mesh.bounds.size.y;
+        float height = box.GetComponent<MeshFilter>().sharedMesh.bounds.size.y;
 
         // stack boxes on top
         int nextRand = UnityEngine.Random.Range(0, 1 + Mathf.Min(Mathf.RoundToInt(level / 8f), 3));
@@ -239,7 +239,7 @@ public class GameController : Singleton<GameController>
             nextBox.transform.position = box.position + Vector3.up * height;
             nextBox.transform.eulerAngles = box.eulerAngles + new Vector3(0, UnityEngine.Random.Range(-20f, 20f), 0);
 
-            height += nextBox.GetComponent<MeshFilter>().mesh.bounds.size.y + 0.02f;
+            height += nextBox.GetComponent<MeshFilter>().sharedMesh.bounds.size.y + 0.02f;
         }
     }
 

@@ -20,7 +20,7 @@ public class Score : Singleton<Score>
         set
         {
             // The score ping only plays when the score goes up during play.
-            if (value > _score && Helpers.CurrentlyInGame)
+            if (value > score && Helpers.CurrentlyInGame)
             {
                 Singleton<AnimationEvents>.Instance.PingScore();
             }

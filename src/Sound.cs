@@ -43,9 +43,9 @@ public class Sound : Singleton<Sound>
 
     public void SetMasterVolume(float volume)
     {
-        // The volume argument is ignored; both sources are set from the stored master volume times
-        // 0.1.
-        ambient.volume = 0.1f * Options.masterVolume;
+        // The volume argument is ignored; both sources are set from the stored master volume, at
+        // the shares that Start gives them.
+        ambient.volume = 0.7f * Options.masterVolume;
         music.volume = 0.1f * Options.masterVolume;
     }
 

@@ -42,6 +42,6 @@ public class ValveController : MonoBehaviour
             beenHitThisRound = true;
         }
         // The collider is only enabled while the angle is within 20 degrees of to.
-        collider.enabled = Mathf.Abs(to - transform.eulerAngles.y) < 20;
+        collider.enabled = Mathf.Abs(Mathf.DeltaAngle(transform.eulerAngles.y, to)) < 20;
     }
 }

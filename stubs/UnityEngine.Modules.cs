@@ -172,6 +172,7 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh mesh = new Mesh();
+        public Mesh sharedMesh { get { return mesh; } }
     }
 
     public class Camera : Behaviour

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -61,7 +62,8 @@ public class MenuJobs
             + "\nslide \"Canvas/Mobile/Options/Master Volume/Slider\" 0.5\nclick Canvas/Mobile/Options/Analytics\nclick Canvas/Mobile/Options/Back\nframes 60");
         Assert.Equal(0.5f, Options.masterVolume);
         Assert.False(Options.allowAnalytics);
-        Assert.All(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => Assert.Equal(0.05f, source.volume, 3));
+        // The music at a tenth of the master volume, the ambient loop at 0.7 of it, as in a game.
+        Assert.Equal(new[] { 0.05, 0.35 }, UnityEngine.Object.FindObjectsOfType<AudioSource>().OrderBy(source => source.volume).Select(source => Math.Round(source.volume, 3)));
 
         Play.Commands(Games.NormalGame + "click Canvas/HUD/Buttons/Pause\nclick \"Canvas/Forms/Menu/Main menu\"\n" + Play.SplashToMain + options);
         Assert.Equal(0.5f, GameObject.Find("Canvas/Mobile/Options/Master Volume/Slider").GetComponent<Slider>().value);
