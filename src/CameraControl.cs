@@ -10,6 +10,7 @@ public class CameraControl : Singleton<CameraControl>
     public float animationTime = 3.0f;
     float timer;
     Vector3 startPosition;
+    Transform goalPosts;
 
     void Awake()
     {
@@ -20,6 +21,7 @@ public class CameraControl : Singleton<CameraControl>
     void Start()
     {
         startPosition = transform.position;
+        goalPosts = GameObject.Find("Goal Posts").transform;
     }
 
     void Update()
@@ -28,7 +30,7 @@ public class CameraControl : Singleton<CameraControl>
         {
             timer += Time.deltaTime;
             transform.position = Vector3.Lerp(startPosition, EndPosition(), timer / animationTime);
-            transform.LookAt(GameObject.Find("Goal Posts").transform.position);
+            transform.LookAt(goalPosts.position);
             if (timer >= animationTime)
             {
                 isAnimating = false;

@@ -125,13 +125,14 @@ public class LeaderboardUI : Singleton<LeaderboardUI>
 
         if (scores != null && scores.Count > 0)
         {
+            // Entries are skipped when they lack the key read as the id: "id" in RENTEVAN, "email" in
+            // the other edition.
+            string idKey = Config.version == Version.RENTEVAN ? "id" : "email";
             foreach (Dictionary<string, object> item in scores.Values)
             {
-                // Entries are skipped when they lack the key read as the id: "id" in RENTEVAN,
-                // "email" in the other edition.
-                if (item.ContainsKey(Config.version == Version.RENTEVAN ? "id" : "email"))
+                if (item.ContainsKey(idKey))
                 {
-                    string id = (string)item[Config.version == Version.RENTEVAN ? "id" : "email"];
+                    string id = (string)item[idKey];
                     string name = (string)item["name"];
                     int score = Convert.ToInt32(item["score"]);
                     double timestamp = Convert.ToDouble(item["timestamp"]);

@@ -88,7 +88,7 @@ namespace UnityEngine
             }
         }
 
-        static float Wrap(float angle) { angle %= 360; return angle < 0 ? angle + 360 : angle; }
+        internal static float Wrap(float angle) { angle %= 360; return angle < 0 ? angle + 360 : angle; }
 
         public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
@@ -171,7 +171,7 @@ namespace UnityEngine
         public static float Clamp01(float v) { return Clamp(v, 0, 1); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float DeltaAngle(float current, float target) { float d = ((target - current) % 360 + 360) % 360; return d > 180 ? d - 360 : d; }
+        public static float DeltaAngle(float current, float target) { float d = Quaternion.Wrap(target - current); return d > 180 ? d - 360 : d; }
     }
 
     /// <summary>System.Random, seeded alike at each start so that runs repeat.</summary>

@@ -401,10 +401,10 @@ namespace UnityEngine
             return objects.ToArray().SelectMany(g => g.components.OfType<MonoBehaviour>().ToArray());
         }
 
-        static void Each(string method, bool needsStart = true)
+        static void Each(string method)
         {
             foreach (MonoBehaviour mb in Live())
-                if (mb && mb.live && mb.enabled && (mb.started || !needsStart)) Call(mb, method);
+                if (mb && mb.live && mb.enabled && mb.started) Call(mb, method);
         }
 
         /// <summary>One frame of 1/60 s: Start, FixedUpdate and physics, Update, coroutines, LateUpdate, then destroys and a scene load.</summary>
