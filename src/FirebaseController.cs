@@ -43,7 +43,6 @@ public class FirebaseController : Singleton<FirebaseController>
 		DebugLog("[OK] Raw Json: " + snapshot.RawJson);
 
         var dict = snapshot.Value<Dictionary<string, object>>();
-        var keys = snapshot.Keys;
 
 		if(sender.Key=="scores" || sender.Key=="crossbar-challenge")
 			Singleton<LeaderboardUI>.Instance.ReceiveData(dict);
@@ -158,8 +157,6 @@ public class FirebaseController : Singleton<FirebaseController>
             if (email != string.Empty && username != string.Empty && score > 0)
             {
                 var data = new Dictionary<string, object>();
-                DateTime dt = DateTime.Now;
-                    
                 data.Add("email", email);
                 data.Add("name", username);
                 data.Add("score", score);

@@ -133,8 +133,7 @@ public class GameController : Singleton<GameController>
 
     public void BeginLevel(int level)
     {
-        Ball b = Ball.Instance;
-        Transform ball = b.transform;
+        Transform ball = Ball.Instance.transform;
         Transform goalPosts = GameObject.Find("Goal Posts").transform;
 
         if(shotsTaken > 0)

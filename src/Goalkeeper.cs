@@ -45,7 +45,6 @@ public class Goalkeeper : Singleton<Goalkeeper>
                     }
                     else
                     {
-                        Vector2 gkPos2D = new Vector2(transform.position.x - savePosition.x, transform.position.z - savePosition.z);
                         Vector3 diveVec = transform.InverseTransformPoint(savePosition);
 
                         // The dive starts once the ball is at most one second away, and only once

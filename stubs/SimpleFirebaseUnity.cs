@@ -23,7 +23,6 @@ namespace SimpleFirebaseUnity
         internal DataSnapshot(object value) { this.value = value; RawJson = JsonSerializer.Serialize(value); }
 
         public string RawJson { get; }
-        public List<string> Keys { get { return value is Dictionary<string, object> d ? d.Keys.ToList() : new List<string>(); } }
         public T Value<T>() { return value is T t ? t : value == null ? default(T) : (T)Convert.ChangeType(value, typeof(T)); }
     }
 
