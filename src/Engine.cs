@@ -247,7 +247,7 @@ public class Engine : Singleton<Engine>
 				
 			} else {
 				
-				Transform newBall = Instantiate (ballPrefab, initialBallPosition, initialBallRotation) as Transform;
+				Transform newBall = Instantiate (ballPrefab, initialBallPosition, initialBallRotation);
 				newBall.GetComponent<Ball> ().Reset ();
 
 			}

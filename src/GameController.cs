@@ -263,7 +263,7 @@ public class GameController : Singleton<GameController>
                     randomRange = Mathf.Min(10, level);
                     break;
                 case 1:
-                    randomRange = level + (float)5.0;
+                    randomRange = level + 5.0f;
                     break;
             }
             x = Mathf.Max(MINDIST, 39.0f - UnityEngine.Random.Range(0, level * 2 + RANDOM_INITIAL_OFFSET));
@@ -291,7 +291,7 @@ public class GameController : Singleton<GameController>
         }
         else if(Config.version == Version.RENTEVAN)
 		{
-			BeginLevel(Mathf.RoundToInt(Score.score));
+			BeginLevel(Score.score);
 		}
     }
 

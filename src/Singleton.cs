@@ -9,7 +9,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 	public static T Instance {
 		get {
 			if (!_instance) {
-				_instance = FindObjectOfType<T> () as T;
+				_instance = FindObjectOfType<T> ();
 			}
 			return _instance;
 		}
