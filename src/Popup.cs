@@ -46,15 +46,15 @@ public class Popup : Singleton<Popup>
 
         // Pops to 1.2, settles to 1, holds for 0.43 s, pops again, then shrinks to 0 and hides;
         // about 1.15 s after the wait.
-        LeanTween.scale(gameObject, new Vector3(1, 1, 1) * 1.2f, 0.26f).setOnComplete(() =>
+        LeanTween.scale(gameObject, Vector3.one * 1.2f, 0.26f).setOnComplete(() =>
         {
-            LeanTween.scale(gameObject, new Vector3(1, 1, 1) * 1, 0.13f).setOnComplete(() =>
+            LeanTween.scale(gameObject, Vector3.one, 0.13f).setOnComplete(() =>
             {
-                LeanTween.scale(gameObject, new Vector3(1, 1, 1) * 1, 0.43f).setOnComplete(() =>
+                LeanTween.scale(gameObject, Vector3.one, 0.43f).setOnComplete(() =>
                 {
-                    LeanTween.scale(gameObject, new Vector3(1, 1, 1) * 1.2f, 0.13f).setOnComplete(() =>
+                    LeanTween.scale(gameObject, Vector3.one * 1.2f, 0.13f).setOnComplete(() =>
                     {
-                        LeanTween.scale(gameObject, new Vector3(1, 1, 1) * 0, 0.2f).setOnComplete(() =>
+                        LeanTween.scale(gameObject, Vector3.zero, 0.2f).setOnComplete(() =>
                         {
                             image.enabled = false;
                         });
@@ -72,13 +72,13 @@ public class Popup : Singleton<Popup>
         // false keeps the template's local layout instead of its world position.
         scoreElement.SetParent(transform.parent, false);
 
-        LeanTween.scale(scoreElement, new Vector3(1, 1, 1) * 1.2f, 0.26f).setOnComplete(() =>
+        LeanTween.scale(scoreElement, Vector3.one * 1.2f, 0.26f).setOnComplete(() =>
         {
-            LeanTween.scale(scoreElement, new Vector3(1, 1, 1) * 1, 0.13f).setOnComplete(() =>
+            LeanTween.scale(scoreElement, Vector3.one, 0.13f).setOnComplete(() =>
             {
-                LeanTween.scale(scoreElement, new Vector3(1, 1, 1) * 1, 0.43f).setOnComplete(() =>
+                LeanTween.scale(scoreElement, Vector3.one, 0.43f).setOnComplete(() =>
                 {
-                    LeanTween.scale(scoreElement, new Vector3(1, 1, 1) * 0, 0.13f).setOnComplete(() =>
+                    LeanTween.scale(scoreElement, Vector3.zero, 0.13f).setOnComplete(() =>
                     {
                         // Each score label destroys itself after about 0.95 s, so labels do not
                         // pile up.
