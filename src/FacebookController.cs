@@ -131,8 +131,8 @@ public class FacebookController : Singleton<FacebookController>
                 // Only the first friend in the returned list is kept.
                 if (data.Count > 0)
                 {
-                    var frienddict1 = (Dictionary<string, object>)data[0];
-                    _friends.Add((string)frienddict1["id"]);
+                    var firstFriend = (Dictionary<string, object>)data[0];
+                    _friends.Add((string)firstFriend["id"]);
                 }
             }
 

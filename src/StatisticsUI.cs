@@ -29,7 +29,6 @@ public class StatisticsUI : MonoBehaviour
         // above 0 up to 120 s shows "1 minute".
         if (Statistics.timeInGame > 120)
         {
-            // If timeInGame is an integer type this division drops the remainder before rounding.
             timeInGame.transform.Find("Value").GetComponent<TextMeshProUGUI>().text = Mathf.RoundToInt(Statistics.timeInGame / 60).ToString() + " minutes"; }
         else if (Statistics.timeInGame > 0)
         {
